@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public enum CountryCode : byte
+{
+    Unknown, US, RU, AM
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public enum LeaderboardType : byte
+{
+    Daily, Weakly, Seasonly, AllTime
+}

@@ -1,0 +1,13 @@
+using System;
+
+[Serializable]
+public enum ProviderType : byte
+{
+    Guest,
+    Auto, 
+    Register, 
+    Login,
+    Facebook,
+    Apple,
+    Google,
+}
