@@ -65,11 +65,23 @@ public class FacebookTests
     }
 
     [Fact]
-    public async Task GetUserDataWithACodeNeverMadeIsANetworkError()
+    public async Task GetUserDataIsANetworkErrorWhenTheCodeIsNeverMadeOrNoServerAnswers()
     {
         await GetWhenListening(WebHost + "/");
 
         (_, Facebook.Error error) = await GetUserData("never-made");
+
+        Assert.Equal(Facebook.Error.NetworkError, error);
+
+        Environment.SetEnvironmentVariable("UNITY_WEB_HOST", "http://localhost:1");
+        try
+        {
+            (_, error) = await GetUserData("any");
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_WEB_HOST", WebHost);
+        }
 
         Assert.Equal(Facebook.Error.NetworkError, error);
     }

@@ -108,10 +108,10 @@ namespace SignAPI
 
         private static IEnumerator GetUserDataAsync(string signCode, UserDataCallback callback)
         {
-            UnityWebRequest request = UnityWebRequest.Get(GetAccessTokenAPIUri(signCode));
+            using UnityWebRequest request = UnityWebRequest.Get(GetAccessTokenAPIUri(signCode));
             yield return request.SendWebRequest();
 
-            if (request.isHttpError)
+            if (request.isNetworkError || request.isHttpError)
             {
                 callback?.Invoke(default, Error.NetworkError);
                 yield break;
@@ -126,16 +126,16 @@ namespace SignAPI
                     yield break;
                 }
 
-                request = UnityWebRequest.Get(GetUserDataAPIUri(accessTokenResponseData.access_token));
-                yield return request.SendWebRequest();
+                using UnityWebRequest userRequest = UnityWebRequest.Get(GetUserDataAPIUri(accessTokenResponseData.access_token));
+                yield return userRequest.SendWebRequest();
 
-                if (request.isHttpError)
+                if (userRequest.isNetworkError || userRequest.isHttpError)
                 {
                     callback?.Invoke(default, Error.NetworkError);
                     yield break;
                 }
 
-                UserResponseData userResponseData = JsonUtility.FromJson<UserResponseData>(request.downloadHandler.text);
+                UserResponseData userResponseData = JsonUtility.FromJson<UserResponseData>(userRequest.downloadHandler.text);
 
                 if (Equals(userResponseData.id, null))
                 {

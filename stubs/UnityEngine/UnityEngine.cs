@@ -91,7 +91,7 @@ namespace UnityEngine.Networking
         public string text;
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient client = new HttpClient();
 
@@ -99,6 +99,7 @@ namespace UnityEngine.Networking
         private long responseCode;
         public DownloadHandler downloadHandler = new DownloadHandler();
 
+        public bool isNetworkError;
         public bool isHttpError => responseCode >= 400;
 
         public static UnityWebRequest Get(string url) => new UnityWebRequest { url = Application.ToWebHost(url) };
@@ -108,8 +109,17 @@ namespace UnityEngine.Networking
             Task<HttpResponseMessage> response = client.GetAsync(url);
             yield return new WaitUntil(() => response.IsCompleted);
 
+            if (response.IsFaulted)
+            {
+                isNetworkError = true;
+                downloadHandler.text = "";
+                yield break;
+            }
+
             responseCode = (long)response.Result.StatusCode;
             downloadHandler.text = response.Result.Content.ReadAsStringAsync().Result;
         }
+
+        public void Dispose() { }
     }
 }
