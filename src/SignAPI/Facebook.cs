@@ -4,7 +4,6 @@ using System.Collections;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Net;
-using System.Text;
 using UnityEngine;
 using UnityEngine.Networking;
 
